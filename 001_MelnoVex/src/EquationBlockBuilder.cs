@@ -189,7 +189,7 @@ namespace MelnoVex
                 stringEquation,
                 containsConditionalEquations,
                 CollectReferences(),
-                displayMode: EquationBlock.DisplayMode.Full);
+                mode: EquationBlock.DisplayMode.Full);
         }
         
     }

@@ -196,10 +196,10 @@ namespace MelnoVex
 
             // Abbreviated symbol takes priority over value-only when both are set.
             var displayMode = _abbreviatedSymbol
-                ? EquationDisplayMode.AbbreviatedSymbolOnly
+                ? EquationDisplayMode.AbbreviatedSymbol
                 : _onlyValue
                     ? EquationDisplayMode.ValueOnly
-                    : EquationDisplayMode.Both;
+                    : EquationDisplayMode.Full;
 
             // Result goes first and expression second, matching the result = expression layout.
             var equation = new DocumentEquationInLine(resultDoc, expressionDoc, displayMode);

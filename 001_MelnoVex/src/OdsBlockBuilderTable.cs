@@ -342,6 +342,16 @@ namespace MelnoVex
     protected TableBody GetExplanationTable()
     {
       TableBody table = new TableBody();
+      foreach (var (htmlSymbol, explanation) in _explanation)
+      {
+        if (!explanation.IsEmpty)
+        {
+          TableRow explanationRow = new TableRow();
+          explanationRow.Add(new TableCellStringItem(MelnoVex.Model.LocalizedString.Literal(htmlSymbol)));
+          explanationRow.Add(new TableCellStringItem(explanation));
+          table.AddRow(explanationRow);
+        }
+      }
       return table;
     }
     protected TableBody GetNoteTable()

@@ -245,13 +245,13 @@ namespace MelnoVex
                 columns: columns,
                 rows: rows,
                 title: TitleLocalized,
-                tableCssClass: TableCssClass,
+                cssClass: TableCssClass,
                 titleCssClass: TitleCssClass,
                 notes: notes,
                 explanations: explanations,
                 notesCssClass: NotesCssClass,
                 explanationCssClass: ExplanationCssClass,
-                showsPresentedStrings: PresentedStrings != EPresentedStrings.None);
+                showHeader: PresentedStrings != EPresentedStrings.None);
         }
 
         /// <summary>
@@ -323,7 +323,7 @@ namespace MelnoVex
                 var cells = new List<ITableCell>(row.Cells.Items.Count);
                 foreach (var cell in row.Cells.Items)
                     cells.Add(ConvertCell(cell));
-                result.Add(new TableRowDef(cells, isSubHeader: false));
+                result.Add(new TableRowDef(cells, isSummary: false));
             }
             return result;
         }
@@ -353,7 +353,7 @@ namespace MelnoVex
                         cells.Add(new TextCell(LocalizedString.Literal(ValueHelper.PresentedString(cell, EPresentedStrings.Unit))));
                     }
                 }
-                result.Add(new TableRowDef(cells, isSubHeader: false));
+                result.Add(new TableRowDef(cells, isSummary: false));
             }
             return result;
         }
@@ -391,7 +391,7 @@ namespace MelnoVex
                             cells.Add(new TextCell(LocalizedString.Literal(unit)));
                     }
                 }
-                result.Add(new TableRowDef(cells, isSubHeader: false));
+                result.Add(new TableRowDef(cells, isSummary: false));
             }
             return result;
         }

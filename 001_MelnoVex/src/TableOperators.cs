@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace MelnoVex
@@ -222,5 +223,144 @@ namespace MelnoVex
         /// Starts from 1.0, so an empty factor list evaluates to 1.
         /// </summary>
         public double ConvertedValue => _factors.Aggregate(1.0, (acc, f) => acc * ((IEvaluable)f).ConvertedValue);
+    }
+
+
+    /// <summary>
+    /// The document operator for inline division, "a/b".
+    /// </summary>
+    public class DocumentLaTeXDivide : DocumentOperator, IDocumentValue, IEvaluable
+    {
+        private readonly IDocumentValue _numerator;
+        private readonly IDocumentValue _denominator;
+
+        public DocumentLaTeXDivide(IDocumentValue numerator, IDocumentValue denominator)
+        {
+            _numerator = numerator;
+            _denominator = denominator;
+        }
+
+        public string Value => _numerator.Value + "/" + _denominator.Value;
+        public string Symbol => _numerator.Symbol + "/" + _denominator.Symbol;
+        public double ConvertedValue => ((IEvaluable)_numerator).ConvertedValue / ((IEvaluable)_denominator).ConvertedValue;
+    }
+
+
+    /// <summary>
+    /// The document operator for a stacked fraction, "\frac{a}{b}".
+    /// </summary>
+    public class DocumentLaTeXfraction : DocumentOperator, IDocumentValue, IEvaluable
+    {
+        private readonly IDocumentValue _numerator;
+        private readonly IDocumentValue _denominator;
+
+        public DocumentLaTeXfraction(IDocumentValue numerator, IDocumentValue denominator)
+        {
+            _numerator = numerator;
+            _denominator = denominator;
+        }
+
+        public string Value => "\\frac{" + _numerator.Value + "}{" + _denominator.Value + "}";
+        public string Symbol => "\\frac{" + _numerator.Symbol + "}{" + _denominator.Symbol + "}";
+        public double ConvertedValue => ((IEvaluable)_numerator).ConvertedValue / ((IEvaluable)_denominator).ConvertedValue;
+    }
+
+
+    /// <summary>
+    /// The document operator for a named function of its operands, such as max or min, written
+    /// like the unary functions: "max \left( a; b \right) ".
+    /// </summary>
+    public abstract class DocumentLaTeXFunction : DocumentOperator, IDocumentValue, IEvaluable
+    {
+        private readonly string _name;
+        private readonly Func<IEnumerable<double>, double> _eval;
+        private readonly IDocumentValue[] _operands;
+
+        protected DocumentLaTeXFunction(string name, Func<IEnumerable<double>, double> eval, IDocumentValue[] operands)
+        {
+            _name = name;
+            _eval = eval;
+            _operands = operands;
+        }
+
+        public string Value => _name + " \\left( " + string.Join("; ", _operands.Select(o => o.Value)) + " \\right) ";
+        public string Symbol => _name + " \\left( " + string.Join("; ", _operands.Select(o => o.Symbol)) + " \\right) ";
+        public double ConvertedValue => _eval(_operands.Select(o => ((IEvaluable)o).ConvertedValue));
+    }
+
+    public class DocumentLaTeXMax : DocumentLaTeXFunction
+    {
+        public DocumentLaTeXMax(params IDocumentValue[] operands) : base("max", Enumerable.Max, operands) { }
+    }
+
+    public class DocumentLaTeXMin : DocumentLaTeXFunction
+    {
+        public DocumentLaTeXMin(params IDocumentValue[] operands) : base("min", Enumerable.Min, operands) { }
+    }
+
+
+    /// <summary>
+    /// The document operator for a summation sign in front of its term; the value is the term's.
+    /// </summary>
+    public class DocumentLaTeXSuma : DocumentOperator, IDocumentValue, IEvaluable
+    {
+        private readonly IDocumentValue _term;
+
+        public DocumentLaTeXSuma(IDocumentValue term)
+        {
+            _term = term;
+        }
+
+        public string Value => "\\sum " + _term.Value;
+        public string Symbol => "\\sum " + _term.Symbol;
+        public double ConvertedValue => ((IEvaluable)_term).ConvertedValue;
+    }
+
+
+    /// <summary>
+    /// The document operator for powers, "{base}^{exponent}".
+    /// </summary>
+    public class PowerOp : DocumentOperator, IDocumentValue, IEvaluable
+    {
+        private readonly string _baseValue;
+        private readonly string _baseSymbol;
+        private readonly string _exponentValue;
+        private readonly string _exponentSymbol;
+        private readonly Func<double> _eval;
+
+        private PowerOp(string baseValue, string baseSymbol, string exponentValue, string exponentSymbol, Func<double> eval)
+        {
+            _baseValue = baseValue;
+            _baseSymbol = baseSymbol;
+            _exponentValue = exponentValue;
+            _exponentSymbol = exponentSymbol;
+            _eval = eval;
+        }
+
+        public string Value => "{" + _baseValue + "}^{" + _exponentValue + "}";
+        public string Symbol => "{" + _baseSymbol + "}^{" + _exponentSymbol + "}";
+        public double ConvertedValue => _eval();
+
+        public static PowerOp ValuePower(IDocumentValue @base, IDocumentValue exponent) =>
+            new PowerOp(@base.Value, @base.Symbol, exponent.Value, exponent.Symbol,
+                () => Math.Pow(((IEvaluable)@base).ConvertedValue, ((IEvaluable)exponent).ConvertedValue));
+
+        /// <summary>
+        /// The exponent is the stacked fraction numerator/denominator: 8 to 1/3 gives 2.
+        /// </summary>
+        public static PowerOp FracPower(IDocumentValue @base, int numerator, int denominator)
+        {
+            var exponent = "\\frac{" + numerator + "}{" + denominator + "}";
+            return new PowerOp(@base.Value, @base.Symbol, exponent, exponent,
+                () => Math.Pow(((IEvaluable)@base).ConvertedValue, (double)numerator / denominator));
+        }
+
+        public static PowerOp Exp(IDocumentValue @base, IDocumentValue power) => ValuePower(@base, power);
+
+        /// <summary>
+        /// e raised to the negated power: "{e}^{-x}".
+        /// </summary>
+        public static PowerOp ExpMinus(IDocumentValue power) =>
+            new PowerOp("e", "e", "-" + power.Value, "-" + power.Symbol, () => Math.Exp(-((IEvaluable)power).ConvertedValue));
     }
 }

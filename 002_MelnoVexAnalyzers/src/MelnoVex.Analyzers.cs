@@ -220,7 +220,7 @@ namespace MelnoVex.Analyzers
 			sb.AppendLine( "using System.Collections.Generic;" );
 			sb.AppendLine( "using MelnoVex;" );
 			sb.AppendLine( "using MelnoVex.Document;" );
-			sb.AppendLine( "using MelnoVex.Document.Checks;" );
+			sb.AppendLine( "using DCECommon.Numerics;" );
 			sb.AppendLine();
 			sb.AppendLine( $"namespace {ns}" );
 			sb.AppendLine( "{" );
@@ -280,7 +280,7 @@ namespace MelnoVex.Analyzers
 			if( varItem.WhenNotZero )
 			{
 				sb.AppendLine( $"\t\t\t// {varItem.Property} - display when not zero" );
-				sb.AppendLine( $"\t\t\tif( !Numeric.IsZero( {valueExpr} ) )" );
+				sb.AppendLine( $"\t\t\tif( !Precision.IsZero( {valueExpr} ) )" );
 				sb.AppendLine( "\t\t\t{" );
 				sb.AppendLine( $"\t{sb2}" );
 				sb.AppendLine( "\t\t\t}" );

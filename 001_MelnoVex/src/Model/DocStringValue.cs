@@ -19,7 +19,7 @@ namespace MelnoVex.Model
             Label = label;
         }
 
-        public static DocStringValue From(VALTETIAKernel.Values.StringVarValue v)
+        public static DocStringValue From(StringVarValue v)
         {
             // The kernel value's symbol becomes the label.
             var ds = v.ToStringValue();

@@ -1,5 +1,3 @@
-using VALTETIAKernel.Values;
-
 namespace MelnoVex.Model
 {
     /// <summary>

@@ -4,6 +4,13 @@ using MelnoVex.Model;
 
 namespace MelnoVex.Model.Blocks;
 
+/// <summary>
+/// A body cell of a <see cref="TableRowDef"/>; the renderer tells the kinds apart by type.
+/// </summary>
+public interface ITableCell
+{
+}
+
 public enum TableColumnKind
 {
 	Numeric,
