@@ -69,8 +69,8 @@ public class BlockBuilderTests
         Assert.Equal(fromBuilder.LatexBody, fromBuilt.LatexBody);
         Assert.Single(fromBuilt.References);
 
-        var interval = (InequalityBlock)new InlineInequalityBlockBuilder(Units, (Mass <= Force).And(Force <= Force).WithReference("EN", "9")).ToBlock();
-        Assert.Equal("m \\leq F \\leq F;\\;10.00 \\leq 98.1 \\leq 98.1;", interval.LatexBody);
+        var interval = (InequalityBlock)new InlineInequalityBlockBuilder(Units, (Mass <= Force).And(Force <= Force.WithValue(120)).WithReference("EN", "9")).ToBlock();
+        Assert.Equal("m \\leq F \\leq F;\\;10.00 \\leq 98.1 \\leq 120.0;", interval.LatexBody);
         Assert.Equal("9", Assert.Single(interval.References).Clause);
 
         // Only the first equation is shown, but every one is checked.

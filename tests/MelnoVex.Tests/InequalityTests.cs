@@ -13,8 +13,8 @@ public class InequalityTests
         Assert.True((X >= Low).IsSatisfied);
         Assert.False((X <= Low).IsSatisfied);
         Assert.True((X > Low).IsSatisfied);
-        Assert.False((X < X).IsSatisfied);
-        Assert.True((X <= X).IsSatisfied);
+        Assert.False((X < X.WithValue(8)).IsSatisfied);
+        Assert.True((X <= X.WithValue(8)).IsSatisfied);
 
         Assert.Equal("x \\geq a;\\;8.00 \\geq 1.00", (X >= Low).Build(Units).GetStringEquation());
         Assert.Equal("x \\leq a;\\;8.00 \\leq 1.00", (X <= Low).Build(Units).GetStringEquation());
