@@ -92,9 +92,9 @@ partial class Report(Girder girder)
     }
 }
 
-static class Program
+public static class Program
 {
-    static void Main()
+    public static void Main()
     {
         var girders = new[]
         {

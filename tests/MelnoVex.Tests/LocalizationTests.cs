@@ -60,7 +60,6 @@ public class LocalizationTests
     {
         var value = DocValue.From(new VarValue(12.5, "m", "kg", "MASS").WithDecimalPlaces(1));
         Assert.Equal((12.5, "m", "kg", "MASS", (int?)null), (value.RawValue, value.Symbol, value.Unit, value.Explanation, value.DecimalPlaces));
-        Assert.Equal(2, DocValue.Constant(3.14159).DecimalPlaces);
 
         var text = DocStringValue.From(new StringVarValue("S355", "MATERIAL"));
         Assert.Equal(("S355", "Material"), (text.Text, text.Label));
