@@ -107,6 +107,8 @@ namespace MelnoVex
         /// </summary>
         public double StoredValue => _resultValue.Value;
 
+        internal Term ResultTerm => _resultTerm;
+
         /// <summary>
         /// Checks if the expression value matches the result value within tolerance.
         /// Uses relative tolerance: 1e-6 * max(1.0, |expected|)

@@ -12,8 +12,8 @@ namespace MelnoVex;
 public class InequalityBuilder
 {
     /// <summary>
-    /// Set only by the term constructor; the equation constructor leaves it unset, and the interval
-    /// builder reads only the terms.
+    /// The left term; the equation constructor takes the equation's result term, so IsSatisfied
+    /// and the interval builder compare and render the equation's result.
     /// </summary>
     readonly Term _leftSide;
     readonly Term _rightSide;
@@ -49,6 +49,7 @@ public class InequalityBuilder
     public InequalityBuilder(EquationBuilder leftEquation, Term rightSide, InequalityType type)
     {
         _leftEquation = leftEquation;
+        _leftSide = leftEquation.ResultTerm;
         _rightSide = rightSide;
         _type = type;
     }

@@ -56,4 +56,17 @@ public class InequalityTests
         // References of the two comparisons are not carried over.
         Assert.Empty((Low <= X).And((X <= High).WithReference("x", "y")).BuildWithReferences(Units).References);
     }
+
+    [Fact]
+    public void An_equation_on_the_left_is_compared_by_its_result()
+    {
+        var force = new VarValue(98.1, "F", "N");
+        var resistance = new VarValue(150, "R", "N");
+        var equation = new VarValue(10, "m", "kg") * new VarValue(9.81, "a", "m/s2") == force;
+
+        Assert.True((equation <= resistance).IsSatisfied);
+        Assert.False((equation >= resistance).IsSatisfied);
+        Assert.Equal("F \\leq R \\leq R_{max};\\;98.1 \\leq 150.0 \\leq 200.0;",
+            (equation <= resistance).And(resistance <= new VarValue(200, "R_{max}", "N")).Build(Units).GetStringEquation());
+    }
 }
