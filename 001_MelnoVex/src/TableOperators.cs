@@ -63,25 +63,25 @@ namespace MelnoVex
         {
             string prefix = power <= 1 ? "sin \\left( " : "{sin}^" + power + " \\left( ";
             return new UnaryOp(v, prefix, " \\right) ",
-                o => { double sin = (o as DocumentDoubleValue).NumberValue; double r = 1; for (int i = 0; i < power; i++) r *= Math.Sin(sin); return r; });
+                o => { double sin = ((IEvaluable)o).ConvertedValue; double r = 1; for (int i = 0; i < power; i++) r *= Math.Sin(sin); return r; });
         }
         public static UnaryOp Cos(IDocumentValue v, int power = 1)
         {
             string prefix = power <= 1 ? "cos \\left( " : "{cos}^" + power + " \\left( ";
             return new UnaryOp(v, prefix, " \\right) ",
-                o => { double cos = (o as DocumentDoubleValue).NumberValue; double r = 1; for (int i = 0; i < power; i++) r *= Math.Cos(cos); return r; });
+                o => { double cos = ((IEvaluable)o).ConvertedValue; double r = 1; for (int i = 0; i < power; i++) r *= Math.Cos(cos); return r; });
         }
         public static UnaryOp Tan(IDocumentValue v, int power = 1)
         {
             string prefix = power <= 1 ? "tan \\left( " : "{tan}^" + power + " \\left( ";
             return new UnaryOp(v, prefix, " \\right) ",
-                o => { double tan = (o as DocumentDoubleValue).NumberValue; double r = 1; for (int i = 0; i < power; i++) r *= Math.Tan(tan); return r; });
+                o => { double tan = ((IEvaluable)o).ConvertedValue; double r = 1; for (int i = 0; i < power; i++) r *= Math.Tan(tan); return r; });
         }
         public static UnaryOp Cot(IDocumentValue v, int power = 1)
         {
             string prefix = power <= 1 ? "cot \\left( " : "{cot}^" + power + " \\left( ";
             return new UnaryOp(v, prefix, " \\right) ",
-                o => { double cot = (o as DocumentDoubleValue).NumberValue; double r = 1; for (int i = 0; i < power; i++) r *= 1.0 / Math.Tan(cot); return r; });
+                o => { double cot = ((IEvaluable)o).ConvertedValue; double r = 1; for (int i = 0; i < power; i++) r *= 1.0 / Math.Tan(cot); return r; });
         }
     }
 

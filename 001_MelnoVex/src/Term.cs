@@ -89,10 +89,6 @@ namespace MelnoVex
 
         // Fluent extension methods for functions
         public AbsTerm Abs() => new AbsTerm(this);
-        /// <summary>
-        /// Power is only honoured as 2 when evaluating; any other value evaluates as power 1
-        /// although it is still passed to the renderer.
-        /// </summary>
         public SinTerm Sin(int power = 1) => new SinTerm(this, power);
         public CosTerm Cos(int power = 1) => new CosTerm(this, power);
         public CotTerm Cot() => new CotTerm(this);
@@ -417,7 +413,7 @@ namespace MelnoVex
         public override double Evaluate()
         {
             var result = Math.Sin(_inner.Evaluate() * Math.PI / 180);
-            return _power == 2 ? result * result : result;
+            return Math.Pow(result, _power);
         }
 
         public override IDocumentValue ToDocumentValue(IUnits units) => UnaryOp.Sin(_inner.ToDocumentValue(units), _power);
@@ -437,7 +433,7 @@ namespace MelnoVex
         public override double Evaluate()
         {
             var result = Math.Cos(_inner.Evaluate() * Math.PI / 180);
-            return _power == 2 ? result * result : result;
+            return Math.Pow(result, _power);
         }
 
         public override IDocumentValue ToDocumentValue(IUnits units) => UnaryOp.Cos(_inner.ToDocumentValue(units), _power);

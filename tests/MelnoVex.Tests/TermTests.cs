@@ -42,6 +42,9 @@ public class TermTests
         var alpha = new VarValue(30, "\\alpha", "rad");
         Check(alpha.Sin(), 0.5, "sin \\left( 0.5236 \\right) ", "sin \\left( \\alpha \\right) ");
         Check(alpha.Cos(2), 0.75, "{cos}^2 \\left( 0.5236 \\right) ", "{cos}^2 \\left( \\alpha \\right) ");
+        Check(alpha.Sin(3), 0.125, "{sin}^3 \\left( 0.5236 \\right) ", "{sin}^3 \\left( \\alpha \\right) ");
+        // An operand that is itself an expression is evaluated as such.
+        Check((alpha + alpha).Cos(), 0.5, "cos \\left( 0.5236+0.5236 \\right) ", "cos \\left( \\alpha+\\alpha \\right) ");
         Check(alpha.Tan(), Math.Tan(Math.PI / 6), "tan \\left( 0.5236 \\right) ", "tan \\left( \\alpha \\right) ");
         Check(alpha.Cot(), 1 / Math.Tan(Math.PI / 6), "cot \\left( 0.5236 \\right) ", "cot \\left( \\alpha \\right) ");
     }
