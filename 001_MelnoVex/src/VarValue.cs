@@ -133,10 +133,9 @@ public readonly struct VarValue
     /// </summary>
     public Term ToTerm()
     {
-        // Explanation and the translated flag are dropped here, so a term always shows the raw
-        // symbol string; a translation key passed to Translated appears untranslated inside
-        // equations.
-        return new DirectValueTerm(_value, _symbol, _unit, _decimalPlaces, _format);
+        // Explanation is dropped here; a translation key is resolved now, as the other
+        // conversions resolve it, so the term shows the translated symbol.
+        return new DirectValueTerm(_value, ResolveSymbol(), _unit, _decimalPlaces, _format);
     }
 
     /// <summary>

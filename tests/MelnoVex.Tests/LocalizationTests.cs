@@ -43,8 +43,7 @@ public class LocalizationTests
         var mass = VarValue.Translated(12.5, "MASS", "kg");
         Assert.Equal("Mass", mass.ToDocumentValue(Units).Symbol);
         Assert.Equal("Mass = 12.50 kg", mass.ToFormattedText(Units).Value);
-        // Inside a term the key stays as it is.
-        Assert.Equal("MASS", mass.ToTerm().ToDocumentValue(Units).Symbol);
+        Assert.Equal("Mass 2", (mass * 2).ToDocumentValue(Units).Symbol);
 
         var material = new StringVarValue("S355", "MATERIAL").ToStringValue();
         Assert.Equal(("Material", "S355"), (material.Symbol, material.Value));
