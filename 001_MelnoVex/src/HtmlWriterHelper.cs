@@ -1,4 +1,5 @@
 using System.Net;
+using System.Text.RegularExpressions;
 using System.Web.UI;
 using MelnoVex;
 
@@ -9,9 +10,15 @@ namespace DCEHtml
     /// </summary>
     public static class HtmlWriterHelper
     {
+        /// <summary>
+        /// Encodes text for HTML, but lets the tags and character references that symbols and
+        /// units carry (such as &lt;sub&gt; or &amp;sigma;) through as markup.
+        /// </summary>
         public static string HtmlEncode(string text)
         {
-            return WebUtility.HtmlEncode(text);
+            if (text == null) return null;
+            var parts = Regex.Split(text, @"(</?[A-Za-z][^<>]*>|&(?:#[0-9]+|#[xX][0-9A-Fa-f]+|[A-Za-z][A-Za-z0-9]*);)");
+            return string.Concat(parts.Select((part, i) => i % 2 == 1 ? part : WebUtility.HtmlEncode(part)));
         }
 
         /// <summary>

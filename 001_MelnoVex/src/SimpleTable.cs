@@ -90,7 +90,7 @@ namespace MelnoVex
           htmlTextWriter.AddAttribute(HtmlTextWriterAttribute.Style, "color:" + cssColor + ";");
         }
         htmlTextWriter.RenderBeginTag(HtmlTextWriterTag.Div);
-        htmlTextWriter.Write(@"\(" + value + @"\)");
+        htmlTextWriter.Write(InsertInside(value));
         htmlTextWriter.RenderEndTag();
       }
       return stringWriter.ToString();

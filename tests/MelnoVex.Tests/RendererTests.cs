@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace MelnoVex.Tests;
@@ -20,8 +21,8 @@ public class RendererTests
     [Fact]
     public void Paragraphs_write_one_span_per_text_part()
     {
-        Assert.Equal("<p class=\"note\"><span class=\"convert\" dt-s=\"a &lt; b\">a &lt; b</span></p>",
-            Render(new ParagraphBlock(LocalizedString.Literal("a < b"), "note")));
+        Assert.Equal("<p class=\"note\"><span class=\"convert\" dt-s=\"a &lt; b &amp; c\">a &lt; b &amp; c</span></p>",
+            Render(new ParagraphBlock(LocalizedString.Literal("a < b & c"), "note")));
         Assert.Equal("<p class=\"\"><span class=\"convert\" dt-k=\"MASS\">Mass</span></p>",
             Render(new ParagraphBlock(LocalizedString.Translated("MASS"))));
         Assert.Equal("<p class=\"\"><span class=\"convert\" dt-k=\"MASS\">Mass</span><span class=\"convert\" dt-s=\":\">:</span></p>",
@@ -35,7 +36,7 @@ public class RendererTests
         Assert.Equal("\\(a&lt;b\\)", Render(new EquationBlock("a<b")));
         Assert.Equal("<div class=\"equation\" style=\"color:red;\">\\(x=1\\)</div>", Render(new EquationBlock("x=1", hasError: true)));
         Assert.Equal("\\(x \\leq 1\\)", Render(new InequalityBlock("x \\leq 1")));
-        Assert.Equal("<div class=\"equation\" style=\"color:red;\">\\(x \\leq 1\\)</div>", Render(new InequalityBlock("x \\leq 1", true)));
+        Assert.Equal("<div class=\"equation\" style=\"color:red;\">\\(1.5&lt;d&lt;6\\)</div>", Render(new InequalityBlock("1.5<d<6", true)));
         Assert.Equal("\\(m = 1\\)", Render(new VariableListBlock("m = 1", null)));
         Assert.Equal("<div class=\"equation\" style=\"color:red;\">\\(m = 1\\)</div>", Render(new VariableListBlock("m = 1", null, true)));
     }
@@ -51,7 +52,16 @@ public class RendererTests
             Render(new ExplanationBlock(DocValue.From(new VarValue(1, "x", "m")))));
         Assert.Equal("<br />", Render(new PageBreakBlock()));
         Assert.Equal("<svg/>", Render(new ImageBlock("<svg/>", "ignored")));
-        Assert.Equal("<img src=\"beam.png\" alt=\"Beam\" width=\"120\" height=\"80\" />", Render(new ImageBlock(null, "beam.png", 120, 80, "Beam")));
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal("<img src=\"beam.png\" alt=\"Beam\" width=\"120.5\" height=\"80\" />", Render(new ImageBlock(null, "beam.png", 120.5, 80, "Beam")));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
         Assert.Equal("<img src=\"beam.png\" />", Render(new ImageBlock("", "beam.png")));
         Assert.Equal("", Render(new ImageBlock(null, null)));
         Assert.Throws<NotSupportedException>(() => BlockHtmlRenderer.Render(new UnknownBlock()));

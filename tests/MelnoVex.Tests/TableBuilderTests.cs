@@ -7,6 +7,8 @@ public class TableBuilderTests
     private static readonly IUnits Units = new TestUnits();
     private static readonly VarValue Force = new(1500, "F", "kN");
     private static readonly VarValue Mass = new(12.5, "m", "kg");
+    private static readonly VarValue F1 = new(1500, "F_{1}", "kN");
+    private static readonly VarValue Sigma = new(2, "\\sigma_{Rd}", "m/s2");
     private static readonly LocalizedString Title = LocalizedString.Literal("Forces");
 
     private static string Span(string text) => $"<span class=\"convert\" dt-s=\"{text}\">{text}</span>";
@@ -90,6 +92,15 @@ public class TableBuilderTests
     }
 
     [Fact]
+    public void Symbols_and_units_in_texts_reach_the_page_as_markup()
+    {
+        var html = Flat(TableBuilder.For(Units, Title).Row(F1, Sigma).Row(r => r.AddFormatted(Sigma)).PropertyRow(F1).GetTable());
+        Assert.Contains("\">F<sub>1</sub> [kN]</span></th>", html);
+        Assert.Contains("\">&sigma;<sub>Rd</sub> = 2.00 m/s<sup>2</sup></span></td>", html);
+        Assert.Contains("\">F<sub>1</sub></span></td>", html);
+    }
+
+    [Fact]
     public void A_cell_of_an_unknown_value_type_stops_the_table()
     {
         var builder = TableBuilder.For(Units, Title).Row(r => r.Add(new OtherValue()));
@@ -113,6 +124,7 @@ public class TableBuilderTests
             // Summary layouts without pictures, whose empty symbol and unit would be empty texts.
             TableBuilder.For(Units, Title).Row(Force, Mass).Row(r => r.Add(Mass).AddLabel("Load", LocalizedString.Literal("Wind"))).WithSummaryLayout(),
             TableBuilder.For(Units, Title).Row(Force, Mass).Row(r => r.Add(Mass).AddLabel("Load", LocalizedString.Literal("Wind"))).WithSummaryLayout(" ="),
+            TableBuilder.For(Units, Title).Row(F1, Sigma).Row(r => r.AddFormatted(Sigma)),
             Build(TableType.TableResultsExplanationsNotes).WithNote(LocalizedString.Literal("Note")).WithExplanation("F", LocalizedString.Literal("Force")),
         };
         foreach (var table in layouts)

@@ -463,13 +463,13 @@ namespace MelnoVex.Render
                 // image's natural size.
                 if (block.Width != 0)
                 {
-                    // Width and Height are doubles and are formatted with the current culture, so
-                    // a fractional size may come out with a comma decimal separator.
-                    writer.AddAttribute(HtmlTextWriterAttribute.Width, block.Width.ToString());
+                    // Width and Height are doubles, formatted culture-invariant like dt-v, so a
+                    // fractional size always has a dot decimal separator.
+                    writer.AddAttribute(HtmlTextWriterAttribute.Width, block.Width.ToString(CultureInfo.InvariantCulture));
                 }
                 if (block.Height != 0)
                 {
-                    writer.AddAttribute(HtmlTextWriterAttribute.Height, block.Height.ToString());
+                    writer.AddAttribute(HtmlTextWriterAttribute.Height, block.Height.ToString(CultureInfo.InvariantCulture));
                 }
                 writer.RenderBeginTag(HtmlTextWriterTag.Img);
                 writer.RenderEndTag();
