@@ -270,7 +270,7 @@ namespace MelnoVex.Analyzers
 			// Use Symbol for := format (escape backslashes for output format code)
 			string formatSymbol = varItem.Symbol?.Replace( "\\", "\\\\" ) ?? "";
 			if( !string.IsNullOrEmpty( varItem.Suffix ) )
-				formatSymbol = formatSymbol + "_{" + varItem.Suffix + "}";
+				formatSymbol = formatSymbol + "_{" + varItem.Suffix.Replace( "\\", "\\\\" ) + "}";
 
 			string unit = varItem.Unit ?? "";
 			sb2.Append( "\t\t\tequations.Add( new DocumentExpressValue( " );

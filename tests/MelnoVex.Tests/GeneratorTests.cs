@@ -44,7 +44,7 @@ public partial class BeamReport
     [VarItem("Mass")]
     [VarItem("Length", WhenNotZero = true)]
     [VarItem("Acceleration", When = "vm.Acceleration > 5")]
-    [VarItem("Force", Suffix = "Ed", Order = -1)]
+    [VarItem("Force", Suffix = @"\text{Ed}", Order = -1)]
     private partial EquationBlockBuilder[] Loads();
 
     public EquationBlockBuilder[] Render() => Loads();
@@ -84,13 +84,13 @@ public class GeneratorTests
         var blocks = report.Render();
 
         Assert.Equal(
-            ["F_{Ed} = 98.1\\;%{dt-u:N,dt-t:Newton}%\nN", "m = 10.00\\;%{dt-u:kg,dt-t:Kilogram}%\nkg", "a = 9.81\\;%{dt-u:m/s2,dt-t:MeterPerSecondSquared}%\nm/s^{2}"],
+            ["F_{\\text{Ed}} = 98.1\\;%{dt-u:N,dt-t:Newton}%\nN", "m = 10.00\\;%{dt-u:kg,dt-t:Kilogram}%\nkg", "a = 9.81\\;%{dt-u:m/s2,dt-t:MeterPerSecondSquared}%\nm/s^{2}"],
             report.Rendered.Select(e => e.GetStringEquation()));
         Assert.Equal(3, blocks.Length);
 
         report.Beam.Length = 4;
         report.Beam.Acceleration = 1;
         report.Render();
-        Assert.Equal(["F_{Ed}", "m", "L"], report.Rendered.Select(e => e.Symbol));
+        Assert.Equal(["F_{\\text{Ed}}", "m", "L"], report.Rendered.Select(e => e.Symbol));
     }
 }
