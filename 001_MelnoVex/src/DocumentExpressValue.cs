@@ -64,7 +64,7 @@ namespace MelnoVex
             }
 
             // Non-double values are rendered through the ValueUnit presentation.
-            return $"{_value.Symbol} = {PresentedString(EPresentedStrings.ValueUnit)}";
+            return _value == null ? string.Empty : $"{_value.Symbol} = {PresentedString(EPresentedStrings.ValueUnit)}";
             
         }
     }

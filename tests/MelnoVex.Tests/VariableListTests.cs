@@ -16,6 +16,7 @@ public class VariableListTests
         // Without a unit text only the value follows.
         Assert.Equal("n = 3.00\\;", new VarValue(3, "n", "").ToExpressEquation(Units).GetStringEquation());
         Assert.Equal("Grade = S355", new DocumentExpressValue(LocalizedString.Literal("Grade"), LocalizedString.Literal("S355")).GetStringEquation());
+        Assert.Equal("", new DocumentExpressValue((IDocumentValue)null).GetStringEquation());
     }
 
     [Fact]

@@ -50,7 +50,7 @@ namespace DCECommon.Numerics
         public static T MaxByWithPrecision<T>(this IEnumerable<T> container, Func<T, double> valuingFoo,
             double precission)
         {
-            var enumerator = container.GetEnumerator();
+            using var enumerator = container.GetEnumerator();
 
             // An empty sequence returns default(T), which is null for reference types.
             if (!enumerator.MoveNext())
@@ -83,7 +83,7 @@ namespace DCECommon.Numerics
         public static T MinByWithPrecision<T>(this IEnumerable<T> container, Func<T, double> valuingFoo,
             double precission)
         {
-            var enumerator = container.GetEnumerator();
+            using var enumerator = container.GetEnumerator();
 
             if (!enumerator.MoveNext())
                 return default(T);

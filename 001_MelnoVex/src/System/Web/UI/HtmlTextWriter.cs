@@ -31,8 +31,8 @@ namespace System.Web.UI
         {
             var type = GetTagType(tagName);
 
-            // Inline tags do not trigger indentation, so a td stays on its parent's line.
-            if (type != TagType.Inline) { OutputTabs(); }
+            // Pending tabs go before any tag, so they never end up inside an inline tag's content.
+            OutputTabs();
 
             _innerWriter.Write('<');
             _innerWriter.Write(tagName);
