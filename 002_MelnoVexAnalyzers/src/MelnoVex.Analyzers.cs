@@ -60,7 +60,7 @@ namespace MelnoVex.Analyzers
 					continue;
 
 				string generatedSource = GeneratePartialClass( classSymbol, methods, compilation );
-				string fileName = classSymbol.Name + "_VariableLists.g.cs";
+				string fileName = classSymbol.ToDisplayString().Replace( '<', '{' ).Replace( '>', '}' ) + "_VariableLists.g.cs";
 				context.AddSource( fileName, Microsoft.CodeAnalysis.Text.SourceText.From( generatedSource, Encoding.UTF8 ) );
 			}
 		}
@@ -209,7 +209,10 @@ namespace MelnoVex.Analyzers
 		private string GeneratePartialClass( INamedTypeSymbol classSymbol, List<VariableListMethodInfo> methods, Compilation compilation )
 		{
 			string ns = classSymbol.ContainingNamespace.ToDisplayString();
-			string className = classSymbol.Name;
+			// The class and the classes it is nested in, outermost first, each with its type parameters.
+			var classNames = new List<string>();
+			for( var type = classSymbol; type is not null; type = type.ContainingType )
+				classNames.Insert( 0, type.ToDisplayString( SymbolDisplayFormat.MinimallyQualifiedFormat ) );
 
 			var sb = new StringBuilder();
 
@@ -222,18 +225,26 @@ namespace MelnoVex.Analyzers
 			sb.AppendLine( "using MelnoVex.Document;" );
 			sb.AppendLine( "using DCECommon.Numerics;" );
 			sb.AppendLine();
-			sb.AppendLine( $"namespace {ns}" );
-			sb.AppendLine( "{" );
-			sb.AppendLine( $"\tpartial class {className}" );
-			sb.AppendLine( "\t{" );
+			if( !classSymbol.ContainingNamespace.IsGlobalNamespace )
+			{
+				sb.AppendLine( $"namespace {ns}" );
+				sb.AppendLine( "{" );
+			}
+			foreach( string className in classNames )
+			{
+				sb.AppendLine( $"\tpartial class {className}" );
+				sb.AppendLine( "\t{" );
+			}
 
 			foreach( var method in methods )
 			{
 				GenerateMethod( sb, method );
 			}
 
-			sb.AppendLine( "\t}" );
-			sb.AppendLine( "}" );
+			foreach( string className in classNames )
+				sb.AppendLine( "\t}" );
+			if( !classSymbol.ContainingNamespace.IsGlobalNamespace )
+				sb.AppendLine( "}" );
 
 			return sb.ToString();
 		}
@@ -267,12 +278,12 @@ namespace MelnoVex.Analyzers
 			string valueExpr = "vm." + varItem.Property;
 			var sb2 = new StringBuilder();
 
-			// Use Symbol for := format (escape backslashes for output format code)
-			string formatSymbol = varItem.Symbol?.Replace( "\\", "\\\\" ) ?? "";
+			// Use Symbol for := format (escape backslashes and quotes for output format code)
+			string formatSymbol = varItem.Symbol?.Replace( "\\", "\\\\" ).Replace( "\"", "\\\"" ) ?? "";
 			if( !string.IsNullOrEmpty( varItem.Suffix ) )
-				formatSymbol = formatSymbol + "_{" + varItem.Suffix.Replace( "\\", "\\\\" ) + "}";
+				formatSymbol = formatSymbol + "_{" + varItem.Suffix.Replace( "\\", "\\\\" ).Replace( "\"", "\\\"" ) + "}";
 
-			string unit = varItem.Unit ?? "";
+			string unit = varItem.Unit?.Replace( "\\", "\\\\" ).Replace( "\"", "\\\"" ) ?? "";
 			sb2.Append( "\t\t\tequations.Add( new DocumentExpressValue( " );
 			sb2.Append( "new DocumentDoubleValue( _documentSettings.Units.GetUnit( \"" + unit + "\" ), \"" + formatSymbol + "\", " + valueExpr );
 			sb2.Append( " ) ) );" );

@@ -96,7 +96,7 @@ public class VarWrapperGenerator : ISourceGenerator
 				continue;
 
 			var source = GenerateWrapperClass( classSymbol, properties );
-			context.AddSource( $"{classSymbol.Name}Vars.g.cs", Microsoft.CodeAnalysis.Text.SourceText.From( source, Encoding.UTF8 ) );
+			context.AddSource( $"{classSymbol.ToDisplayString().Replace( '<', '{' ).Replace( '>', '}' )}Vars.g.cs", Microsoft.CodeAnalysis.Text.SourceText.From( source, Encoding.UTF8 ) );
 		}
 	}
 
@@ -105,6 +105,18 @@ public class VarWrapperGenerator : ISourceGenerator
 		var namespaceName = classSymbol.ContainingNamespace.ToDisplayString();
 		var className = classSymbol.Name;
 		var wrapperClassName = $"{className}Vars";
+		// A nested or generic class is named with its containing classes and type arguments, and the
+		// wrapper takes all their type parameters; it is internal unless the class is public throughout.
+		var classType = classSymbol.ToDisplayString( new SymbolDisplayFormat( typeQualificationStyle: SymbolDisplayTypeQualificationStyle.NameAndContainingTypes, genericsOptions: SymbolDisplayGenericsOptions.IncludeTypeParameters ) );
+		var typeParameters = new List<string>();
+		var accessibility = "public";
+		for ( var type = classSymbol; type != null; type = type.ContainingType )
+		{
+			typeParameters.InsertRange( 0, type.TypeParameters.Select( p => p.Name ) );
+			if ( type.DeclaredAccessibility != Accessibility.Public )
+				accessibility = "internal";
+		}
+		var typeParameterList = typeParameters.Count > 0 ? $"<{string.Join( ", ", typeParameters )}>" : "";
 
 		// Collect properties from base classes
 		var allProperties = new List<VarPropertyInfo>( properties );
@@ -118,16 +130,17 @@ public class VarWrapperGenerator : ISourceGenerator
 		sb.AppendLine( "using MelnoVex;" );
 		sb.AppendLine();
 
-		sb.AppendLine( $"namespace {namespaceName};" );
+		if ( !classSymbol.ContainingNamespace.IsGlobalNamespace )
+			sb.AppendLine( $"namespace {namespaceName};" );
 		sb.AppendLine();
 
 		sb.AppendLine( $"/// <summary>VarValue wrapper for {className} - enables clean equation syntax with compile-time metadata</summary>" );
-		sb.AppendLine( $"public sealed class {wrapperClassName}" );
+		sb.AppendLine( $"{accessibility} sealed class {wrapperClassName}{typeParameterList}" );
 		sb.AppendLine( "{" );
 
-		sb.AppendLine( $"\tprivate readonly {className} _vm;" );
+		sb.AppendLine( $"\tprivate readonly {classType} _vm;" );
 		sb.AppendLine();
-		sb.AppendLine( $"\tpublic {wrapperClassName}( {className} vm ) => _vm = vm ?? throw new System.ArgumentNullException( nameof( vm ) );" );
+		sb.AppendLine( $"\tpublic {wrapperClassName}( {classType} vm ) => _vm = vm ?? throw new System.ArgumentNullException( nameof( vm ) );" );
 		sb.AppendLine();
 
 		// Generate properties for each [Var] attributed property
@@ -139,30 +152,30 @@ public class VarWrapperGenerator : ISourceGenerator
 			{
 				// String property with translation key - wrap in StringVarValue
 				sb.AppendLine( $"\t/// <summary>{propName} as StringVarValue for tables</summary>" );
-				sb.AppendLine( $"\tpublic StringVarValue {propName} => new StringVarValue( _vm.{propName}, \"{prop.TranslationKey}\" );" );
+				sb.AppendLine( $"\tpublic StringVarValue {propName} => new StringVarValue( _vm.{propName}, @\"{prop.TranslationKey.Replace( "\"", "\"\"" )}\" );" );
 			}
 			else
 			{
 				// Numeric property - wrap in VarValue
 				sb.AppendLine( $"\t/// <summary>{propName} as VarValue for equations</summary>" );
 
-				var formatSuffix = !string.IsNullOrEmpty( prop.Format ) ? $".WithFormat( \"{prop.Format}\" )" : "";
+				var formatSuffix = !string.IsNullOrEmpty( prop.Format ) ? $".WithFormat( @\"{prop.Format.Replace( "\"", "\"\"" )}\" )" : "";
 
 				if ( !string.IsNullOrEmpty( prop.TranslationKey ) && !string.IsNullOrEmpty( prop.Unit ) )
 				{
-					sb.AppendLine( $"\tpublic VarValue {propName} => VarValue.Translated( _vm.{propName}, \"{prop.TranslationKey}\", \"{prop.Unit}\" ){formatSuffix};" );
+					sb.AppendLine( $"\tpublic VarValue {propName} => VarValue.Translated( _vm.{propName}, @\"{prop.TranslationKey.Replace( "\"", "\"\"" )}\", @\"{prop.Unit.Replace( "\"", "\"\"" )}\" ){formatSuffix};" );
 				}
 				else
 				{
 					var symbolValue = (prop.Symbol ?? "").Replace( "\"", "\"\"" );
-					var unitValue = prop.Unit ?? "";
+					var unitValue = (prop.Unit ?? "").Replace( "\"", "\"\"" );
 					if ( !string.IsNullOrEmpty( prop.Explanation ) )
 					{
-						sb.AppendLine( $"\tpublic VarValue {propName} => new VarValue( _vm.{propName}, @\"{symbolValue}\", \"{unitValue}\", \"{prop.Explanation}\" ){formatSuffix};" );
+						sb.AppendLine( $"\tpublic VarValue {propName} => new VarValue( _vm.{propName}, @\"{symbolValue}\", @\"{unitValue}\", @\"{prop.Explanation.Replace( "\"", "\"\"" )}\" ){formatSuffix};" );
 					}
 					else
 					{
-						sb.AppendLine( $"\tpublic VarValue {propName} => new VarValue( _vm.{propName}, @\"{symbolValue}\", \"{unitValue}\" ){formatSuffix};" );
+						sb.AppendLine( $"\tpublic VarValue {propName} => new VarValue( _vm.{propName}, @\"{symbolValue}\", @\"{unitValue}\" ){formatSuffix};" );
 					}
 				}
 			}
@@ -174,10 +187,10 @@ public class VarWrapperGenerator : ISourceGenerator
 
 		// Also generate extension method on the original class for easy access
 		sb.AppendLine( $"/// <summary>Extension methods for {className}</summary>" );
-		sb.AppendLine( $"public static class {className}VarsExtensions" );
+		sb.AppendLine( $"{accessibility} static class {className}VarsExtensions" );
 		sb.AppendLine( "{" );
 		sb.AppendLine( $"\t/// <summary>Get VarValue wrapper for clean equation syntax</summary>" );
-		sb.AppendLine( $"\tpublic static {wrapperClassName} Vars( this {className} vm ) => new {wrapperClassName}( vm );" );
+		sb.AppendLine( $"\tpublic static {wrapperClassName}{typeParameterList} Vars{typeParameterList}( this {classType} vm ) => new {wrapperClassName}{typeParameterList}( vm );" );
 		sb.AppendLine( "}" );
 
 		return sb.ToString();
