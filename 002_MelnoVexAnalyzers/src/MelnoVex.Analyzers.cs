@@ -278,14 +278,14 @@ namespace MelnoVex.Analyzers
 			string valueExpr = "vm." + varItem.Property;
 			var sb2 = new StringBuilder();
 
-			// Use Symbol for := format (escape backslashes and quotes for output format code)
-			string formatSymbol = varItem.Symbol?.Replace( "\\", "\\\\" ).Replace( "\"", "\\\"" ) ?? "";
+			// Use Symbol for := format (written as C# literals, escaped, for output format code)
+			string formatSymbol = varItem.Symbol ?? "";
 			if( !string.IsNullOrEmpty( varItem.Suffix ) )
-				formatSymbol = formatSymbol + "_{" + varItem.Suffix.Replace( "\\", "\\\\" ).Replace( "\"", "\\\"" ) + "}";
+				formatSymbol = formatSymbol + "_{" + varItem.Suffix + "}";
 
-			string unit = varItem.Unit?.Replace( "\\", "\\\\" ).Replace( "\"", "\\\"" ) ?? "";
+			string unit = varItem.Unit ?? "";
 			sb2.Append( "\t\t\tequations.Add( new DocumentExpressValue( " );
-			sb2.Append( "new DocumentDoubleValue( _documentSettings.Units.GetUnit( \"" + unit + "\" ), \"" + formatSymbol + "\", " + valueExpr );
+			sb2.Append( "new DocumentDoubleValue( _documentSettings.Units.GetUnit( " + SymbolDisplay.FormatLiteral( unit, true ) + " ), " + SymbolDisplay.FormatLiteral( formatSymbol, true ) + ", " + valueExpr );
 			sb2.Append( " ) ) );" );
 
 			if( varItem.WhenNotZero )

@@ -152,30 +152,30 @@ public class VarWrapperGenerator : ISourceGenerator
 			{
 				// String property with translation key - wrap in StringVarValue
 				sb.AppendLine( $"\t/// <summary>{propName} as StringVarValue for tables</summary>" );
-				sb.AppendLine( $"\tpublic StringVarValue {propName} => new StringVarValue( _vm.{propName}, @\"{prop.TranslationKey.Replace( "\"", "\"\"" )}\" );" );
+				sb.AppendLine( $"\tpublic StringVarValue {propName} => new StringVarValue( _vm.{propName}, {SymbolDisplay.FormatLiteral( prop.TranslationKey, true )} );" );
 			}
 			else
 			{
 				// Numeric property - wrap in VarValue
 				sb.AppendLine( $"\t/// <summary>{propName} as VarValue for equations</summary>" );
 
-				var formatSuffix = !string.IsNullOrEmpty( prop.Format ) ? $".WithFormat( @\"{prop.Format.Replace( "\"", "\"\"" )}\" )" : "";
+				var formatSuffix = !string.IsNullOrEmpty( prop.Format ) ? $".WithFormat( {SymbolDisplay.FormatLiteral( prop.Format, true )} )" : "";
 
 				if ( !string.IsNullOrEmpty( prop.TranslationKey ) && !string.IsNullOrEmpty( prop.Unit ) )
 				{
-					sb.AppendLine( $"\tpublic VarValue {propName} => VarValue.Translated( _vm.{propName}, @\"{prop.TranslationKey.Replace( "\"", "\"\"" )}\", @\"{prop.Unit.Replace( "\"", "\"\"" )}\" ){formatSuffix};" );
+					sb.AppendLine( $"\tpublic VarValue {propName} => VarValue.Translated( _vm.{propName}, {SymbolDisplay.FormatLiteral( prop.TranslationKey, true )}, {SymbolDisplay.FormatLiteral( prop.Unit, true )} ){formatSuffix};" );
 				}
 				else
 				{
-					var symbolValue = (prop.Symbol ?? "").Replace( "\"", "\"\"" );
-					var unitValue = (prop.Unit ?? "").Replace( "\"", "\"\"" );
+					var symbolValue = SymbolDisplay.FormatLiteral( prop.Symbol ?? "", true );
+					var unitValue = SymbolDisplay.FormatLiteral( prop.Unit ?? "", true );
 					if ( !string.IsNullOrEmpty( prop.Explanation ) )
 					{
-						sb.AppendLine( $"\tpublic VarValue {propName} => new VarValue( _vm.{propName}, @\"{symbolValue}\", @\"{unitValue}\", @\"{prop.Explanation.Replace( "\"", "\"\"" )}\" ){formatSuffix};" );
+						sb.AppendLine( $"\tpublic VarValue {propName} => new VarValue( _vm.{propName}, {symbolValue}, {unitValue}, {SymbolDisplay.FormatLiteral( prop.Explanation, true )} ){formatSuffix};" );
 					}
 					else
 					{
-						sb.AppendLine( $"\tpublic VarValue {propName} => new VarValue( _vm.{propName}, @\"{symbolValue}\", @\"{unitValue}\" ){formatSuffix};" );
+						sb.AppendLine( $"\tpublic VarValue {propName} => new VarValue( _vm.{propName}, {symbolValue}, {unitValue} ){formatSuffix};" );
 					}
 				}
 			}
