@@ -40,7 +40,7 @@ public class VarWrapperGenerator : ISourceGenerator
 				continue;
 
 			// Extract attribute values
-			string symbol_name = null;
+			string symbolName = null;
 			string unit = null;
 			string explanation = null;
 			string translationKey = null;
@@ -48,7 +48,7 @@ public class VarWrapperGenerator : ISourceGenerator
 			foreach ( var kvp in varAttr.NamedArguments )
 			{
 				if ( kvp.Key == "Symbol" )
-					symbol_name = kvp.Value.Value?.ToString();
+					symbolName = kvp.Value.Value?.ToString();
 				else if ( kvp.Key == "Unit" )
 					unit = kvp.Value.Value?.ToString();
 				else if ( kvp.Key == "Explanation" )
@@ -77,7 +77,7 @@ public class VarWrapperGenerator : ISourceGenerator
 			classGroups[containingClass].Add( new VarPropertyInfo
 			{
 				Property = symbol,
-				Symbol = symbol_name,
+				Symbol = symbolName,
 				Unit = unit,
 				Explanation = explanation,
 				TranslationKey = translationKey,

@@ -276,7 +276,7 @@ namespace MelnoVex.Analyzers
 		private void GenerateVariableCode( StringBuilder sb, VariableItemInfo varItem, string vmProperty )
 		{
 			string valueExpr = "vm." + varItem.Property;
-			var sb2 = new StringBuilder();
+			var addEquation = new StringBuilder();
 
 			// Use Symbol for := format (written as C# literals, escaped, for output format code)
 			string formatSymbol = varItem.Symbol ?? "";
@@ -284,16 +284,16 @@ namespace MelnoVex.Analyzers
 				formatSymbol = formatSymbol + "_{" + varItem.Suffix + "}";
 
 			string unit = varItem.Unit ?? "";
-			sb2.Append( "\t\t\tequations.Add( new DocumentExpressValue( " );
-			sb2.Append( "new DocumentDoubleValue( _documentSettings.Units.GetUnit( " + SymbolDisplay.FormatLiteral( unit, true ) + " ), " + SymbolDisplay.FormatLiteral( formatSymbol, true ) + ", " + valueExpr );
-			sb2.Append( " ) ) );" );
+			addEquation.Append( "\t\t\tequations.Add( new DocumentExpressValue( " );
+			addEquation.Append( "new DocumentDoubleValue( _documentSettings.Units.GetUnit( " + SymbolDisplay.FormatLiteral( unit, true ) + " ), " + SymbolDisplay.FormatLiteral( formatSymbol, true ) + ", " + valueExpr );
+			addEquation.Append( " ) ) );" );
 
 			if( varItem.WhenNotZero )
 			{
 				sb.AppendLine( $"\t\t\t// {varItem.Property} - display when not zero" );
 				sb.AppendLine( $"\t\t\tif( !Precision.IsZero( {valueExpr} ) )" );
 				sb.AppendLine( "\t\t\t{" );
-				sb.AppendLine( $"\t{sb2}" );
+				sb.AppendLine( $"\t{addEquation}" );
 				sb.AppendLine( "\t\t\t}" );
 			}
 			else if( !string.IsNullOrEmpty( varItem.When ) )
@@ -301,13 +301,13 @@ namespace MelnoVex.Analyzers
 				sb.AppendLine( $"\t\t\t// {varItem.Property} - conditional display" );
 				sb.AppendLine( $"\t\t\tif( {varItem.When} )" );
 				sb.AppendLine( "\t\t\t{" );
-				sb.AppendLine( $"\t{sb2}" );
+				sb.AppendLine( $"\t{addEquation}" );
 				sb.AppendLine( "\t\t\t}" );
 			}
 			else
 			{
 				sb.AppendLine( $"\t\t\t// {varItem.Property}" );
-				sb.AppendLine( sb2.ToString() );
+				sb.AppendLine( addEquation.ToString() );
 			}
 		}
 	}
