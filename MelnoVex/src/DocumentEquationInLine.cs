@@ -89,16 +89,16 @@ namespace MelnoVex
         {
             if (this.body is IEvaluable leftHand && this.result is IEvaluable rightHand)
             {
-                var aux = rightHand.ConvertedValue;
-                var aux2 = leftHand.ConvertedValue;
-                var restult = Math.Abs(aux - aux2);
-                var divisor = Math.Abs(aux > aux2 ? aux : aux2);
+                var resultValue = rightHand.ConvertedValue;
+                var bodyValue = leftHand.ConvertedValue;
+                var difference = Math.Abs(resultValue - bodyValue);
+                var divisor = Math.Abs(resultValue > bodyValue ? resultValue : bodyValue);
 
-                if (restult / divisor > (double) 0.01)
+                if (difference / divisor > 0.01)
                 {
                     // A mismatch still passes when the result is exactly 10 or 1000 and the body
                     // is greater than 10.
-                    if (!(!aux.Equals((double) 10) && !aux.Equals((double) 1000) ? false : aux2 > (double) 10))
+                    if (!((resultValue == 10 || resultValue == 1000) && bodyValue > 10))
                     {
                         return false;
                     }

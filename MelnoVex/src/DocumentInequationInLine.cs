@@ -39,30 +39,30 @@ namespace MelnoVex
                 var rightIsEquation = _rigthSideEquation is DocumentEquationInLine;
                 var leftIsEquation = _lefthSideEquation is DocumentEquationInLine;
 
-                var names = Symbols.NumberUnitSpace;
+                var unitSpace = Symbols.NumberUnitSpace;
 
                 if (rightIsEquation && leftIsEquation)
                 {
                     var right = _rigthSideEquation as DocumentEquationInLine;
                     var left = _lefthSideEquation as DocumentEquationInLine;
 
-                    return $"{left.Result.Value}{names}{UnitOf(left.Result)}{_documentOperator.Symbol}{right.Result.Value}{names}{UnitOf(right.Result)}";
+                    return $"{left.Result.Value}{unitSpace}{UnitOf(left.Result)}{_documentOperator.Symbol}{right.Result.Value}{unitSpace}{UnitOf(right.Result)}";
                 }
                 else if (!rightIsEquation && !leftIsEquation)
                 {
-                    return $"{_lefthSideEquation.Value}{names}{UnitOf(_lefthSideEquation)}{_documentOperator.Symbol}{_rigthSideEquation.Value}{names}{UnitOf(_rigthSideEquation)}";
+                    return $"{_lefthSideEquation.Value}{unitSpace}{UnitOf(_lefthSideEquation)}{_documentOperator.Symbol}{_rigthSideEquation.Value}{unitSpace}{UnitOf(_rigthSideEquation)}";
                 }
                 else if (rightIsEquation)
                 {
                     var right = _rigthSideEquation as DocumentEquationInLine;
 
-                    return $"{_lefthSideEquation.Value}{names}{UnitOf(_lefthSideEquation)}{_documentOperator.Symbol}{right.Result.Value}{names}{UnitOf(right.Result)}";
+                    return $"{_lefthSideEquation.Value}{unitSpace}{UnitOf(_lefthSideEquation)}{_documentOperator.Symbol}{right.Result.Value}{unitSpace}{UnitOf(right.Result)}";
                 }
                 else
                 {
                     var left = _lefthSideEquation as DocumentEquationInLine;
 
-                    return $"{left.Result.Value}{names}{UnitOf(left.Result)}{_documentOperator.Symbol}{_rigthSideEquation.Value}{names}{UnitOf(_rigthSideEquation)}";
+                    return $"{left.Result.Value}{unitSpace}{UnitOf(left.Result)}{_documentOperator.Symbol}{_rigthSideEquation.Value}{unitSpace}{UnitOf(_rigthSideEquation)}";
                 }
             }
         }

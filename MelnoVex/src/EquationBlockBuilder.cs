@@ -89,9 +89,7 @@ namespace MelnoVex
             {
                 foreach (var reference in builtEquation.References)
                 {
-                    var code = reference.Item1;
-                    var name = reference.Item2;
-                    AddReference(code, name);
+                    AddReference(reference.Item1, reference.Item2);
                 }
             }
         }
@@ -104,9 +102,7 @@ namespace MelnoVex
             {
                 foreach (var reference in built.References)
                 {
-                    var code = reference.Item1;
-                    var name = reference.Item2;
-                    AddReference(code, name);
+                    AddReference(reference.Item1, reference.Item2);
                 }
             }
         }
@@ -119,9 +115,7 @@ namespace MelnoVex
             {
                 foreach (var reference in built.References)
                 {
-                    var code = reference.Item1;
-                    var name = reference.Item2;
-                    AddReference(code, name);
+                    AddReference(reference.Item1, reference.Item2);
                 }
             }
         }

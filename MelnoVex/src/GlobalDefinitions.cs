@@ -29,7 +29,7 @@ public enum EPresentedStrings
 	Unit = 2,
 	HtmlSymbol = 4,
 	Symbol = 8,
-	SquareBrackets = 16, // 0x00000010
+	SquareBrackets = 16,
 	ValueUnit = Unit | Value,
 	/// <summary>
 	/// This is a separate bit (64), not Value | Unit, so testing it with HasFlag(ValueUnit) is

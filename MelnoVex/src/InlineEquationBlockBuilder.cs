@@ -27,9 +27,7 @@ namespace MelnoVex
             // elsewhere.
             foreach (var reference in builtExpression.References)
             {
-                var code = reference.Item1;
-                var name = reference.Item2;
-                AddReference(code, name);
+                AddReference(reference.Item1, reference.Item2);
             }
         }
 

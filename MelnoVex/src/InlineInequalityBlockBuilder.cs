@@ -32,9 +32,7 @@ namespace MelnoVex
             {
                 foreach(var reference in builtInequality.References)
                 {
-                    var code = reference.Item1;
-                    var name = reference.Item2;
-                    AddReference(code, name);
+                    AddReference(reference.Item1, reference.Item2);
                 }
             }
         }
@@ -47,9 +45,7 @@ namespace MelnoVex
             {
                 foreach(var reference in built.References)
                 {
-                    var code = reference.Item1;
-                    var name = reference.Item2;
-                    AddReference(code, name);
+                    AddReference(reference.Item1, reference.Item2);
                 }
             }
         }
@@ -62,9 +58,7 @@ namespace MelnoVex
             {
                 foreach(var reference in built.References)
                 {
-                    var code = reference.Item1;
-                    var name = reference.Item2;
-                    AddReference(code, name);
+                    AddReference(reference.Item1, reference.Item2);
                 }
             }
         }

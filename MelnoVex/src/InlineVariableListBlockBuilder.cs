@@ -60,9 +60,7 @@ namespace MelnoVex
             equations.Add(builtExpression.Equation);
             foreach (var reference in builtExpression.References)
             {
-                var code = reference.Item1;
-                var name = reference.Item2;
-                AddReference(code, name);
+                AddReference(reference.Item1, reference.Item2);
             }
         }
 

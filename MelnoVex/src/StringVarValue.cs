@@ -4,8 +4,8 @@ using DocumentKit;
 namespace MelnoVex;
 
 /// <summary>
-/// Wraps a string value for use with WithCheckResult methods,
-/// bridging StringVarHolder (LocalizedString) to VarValue's translation key mechanism.
+/// Wraps a string value for use in table rows,
+/// bridging a LocalizedString to VarValue's translation key mechanism.
 /// </summary>
 public readonly struct StringVarValue
 {

@@ -386,19 +386,19 @@ public readonly struct VarValue
     }
 
     /// <summary>
-    /// Division method returning Term (use FormulaBuilder.Assign() to create equations).
+    /// Division method returning Term (use == with a result VarValue to create equations).
     /// </summary>
     public DivideTerm Div(VarValue other) => new(this.ToTerm(), other.ToTerm());
     /// <summary>
-    /// Division method returning Term (use FormulaBuilder.Assign() to create equations).
+    /// Division method returning Term (use == with a result VarValue to create equations).
     /// </summary>
     public DivideTerm Div(Term other) => new(this.ToTerm(), other);
     /// <summary>
-    /// Division method returning Term (use FormulaBuilder.Assign() to create equations).
+    /// Division method returning Term (use == with a result VarValue to create equations).
     /// </summary>
     public DivideTerm Div(int other) => new(this.ToTerm(), new ConstantTerm(other, 0));
     /// <summary>
-    /// Division method returning Term (use FormulaBuilder.Assign() to create equations).
+    /// Division method returning Term (use == with a result VarValue to create equations).
     /// </summary>
     public DivideTerm Div(double other) => new(this.ToTerm(), new ConstantTerm(other));
 }

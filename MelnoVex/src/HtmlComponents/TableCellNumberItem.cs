@@ -18,11 +18,8 @@ namespace MelnoVex.HtmlComponents
 
         public override void Write(HtmlTextWriter writer, HtmlTextWriterTag htmlTextWriterTag)
         {
-            string cssClass = string.Empty;
-
-            // If "class" is missing, TryGetValue leaves cssClass null and only the alignment class
-            // is used.
-            if (_attributes.TryGetValue("class", out cssClass))
+            // If "class" is missing, only the alignment class is used.
+            if (_attributes.TryGetValue("class", out var cssClass))
             {
                 writer.AddAttribute(HtmlTextWriterAttribute.Class, $"cellRightAlignment {cssClass}");
             }

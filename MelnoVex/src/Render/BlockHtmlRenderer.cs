@@ -490,10 +490,8 @@ namespace MelnoVex.Render
             var leftHeaderItems = RenderChildrenNonEmpty(block.LeftHeader);
             var rightHeaderItems = RenderChildrenNonEmpty(block.RightHeader);
 
-            bool leftHasBody = leftBodyItems.Count > 0;
-            bool rightHasBody = rightBodyItems.Count > 0;
-            bool leftHasContent = leftHasBody;
-            bool rightHasContent = rightHasBody;
+            bool leftHasContent = leftBodyItems.Count > 0;
+            bool rightHasContent = rightBodyItems.Count > 0;
 
             // When neither side has a body, the whole block, headers included, renders as nothing.
             if (!leftHasContent && !rightHasContent)
